@@ -29,8 +29,6 @@ public class DatabaseService : IDatabaseService
         _log = logger ?? NullLoggingService.Instance;
     }
 
-    private string DbPath => _dbPath;
-
     /// <summary>Close and dispose the underlying connection.</summary>
     public async Task CloseAsync()
     {
@@ -51,7 +49,7 @@ public class DatabaseService : IDatabaseService
         Directory.CreateDirectory(Path.GetDirectoryName(_dbPath)!);
         // Dates are stored as ticks, which is why the dashboard queries compare PlayedAt and
         // PaidAt against DateTime.Ticks values.
-        _db = new SQLiteAsyncConnection(DbPath,
+        _db = new SQLiteAsyncConnection(_dbPath,
             SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex,
             storeDateTimeAsTicks: true);
 
@@ -64,7 +62,7 @@ public class DatabaseService : IDatabaseService
         await _db.CreateTableAsync<Round>();
         await _db.CreateTableAsync<Payment>();
 
-        _log.Info($"Database initialized WAL=enabled");
+        _log.Info("Database initialized WAL=enabled");
     }
 
     /// <summary>
